@@ -21,6 +21,13 @@ namespace gb2u8{
                     using(StreamReader sr=new StreamReader(file,Encoding.Default)){
                         string allStr= sr.ReadToEnd();
                         Encoding fileEncoding=sr.CurrentEncoding;
+                        byte[] fileBytes=File.ReadAllBytes(file);
+                        try{
+                            if(fileEncoding==gb2312 && new UTF8Encoding(false,true).GetString(fileBytes).Length<fileBytes.Length){
+                                fileEncoding=utf8;
+                            }
+                        }catch(DecoderFallbackException){
+                        }
 
                         if(fileEncoding==gb2312){
                             transferred=true;
@@ -53,7 +60,7 @@ namespace gb2u8{
                    string str="转换成功: 转换文件数："+nConverted.ToString()+"";
                    System.Windows.Forms.MessageBox.Show(str);
                 }else{
-                   System.Windows.Forms.MessageBox.Show("转换成功: 转换文件数：0");
+                   System.Windows.Forms.MessageBox.Show("转换失败: 转换文件数："+nConverted.ToString());
                 }
 
             }catch(System.UnauthorizedAccessException e){

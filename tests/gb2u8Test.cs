@@ -21,7 +21,7 @@ namespace gb2u8{
             closer.Tick+=(s,e)=>{ if(Application.OpenForms.Count>0) Application.OpenForms[0].Close(); };
             closer.Start();
 
-            run("converts GB2312 files, leaves UTF-8",()=>{
+            run("converts GB2312 files, leaves UTF-8 with or without BOM",()=>{
                 Directory.CreateDirectory("data/map");
                 string[] files={"data/tabs/a.lua","data/tabs/sub/b.lua","data/map/c.dat"};
                 foreach(string file in files) File.WriteAllText(file,"剑侠"+file,Encoding.GetEncoding("GB2312"));
@@ -29,7 +29,7 @@ namespace gb2u8{
                 byte[] utf8File=File.ReadAllBytes("data/tabs/u.lua");
                 int n=0;
                 return Program.convert(".\\data\\tabs","*.lua",ref n) && Program.convert(".\\data\\map","*.dat",ref n)
-                    && n==3 && File.ReadAllBytes("data/tabs/u.lua").SequenceEqual(utf8File)
+                    && n==3 && Program.convert(".\\data\\tabs","*.lua",ref n) && n==3 && File.ReadAllBytes("data/tabs/u.lua").SequenceEqual(utf8File)
                     && files.All(f=>File.ReadAllBytes(f).SequenceEqual(new UTF8Encoding(false).GetBytes("剑侠"+f)));
             });
             run("stops on UTF-16 or a missing folder",()=>{
