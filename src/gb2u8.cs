@@ -31,7 +31,7 @@ namespace gb2u8{
 
                         if(fileEncoding==gb2312){
                             transferred=true;
-                            fileData =(utf8.GetString(Encoding.Convert(gb2312,utf8,(gb2312.GetBytes(allStr)))));
+                            fileData=utf8.GetString(Encoding.Convert(gb2312,utf8,gb2312.GetBytes(allStr)));
                             nConverted+=1;
                         }else if(fileEncoding!=utf8){
                             string errout="unknow encoding: "+fileEncoding+" filename: "+file;
@@ -57,7 +57,7 @@ namespace gb2u8{
                 if(convert(".\\data\\tabs","*.lua",ref nConverted)
                     && convert(".\\data\\map","*.dat",ref nConverted))
                 {
-                   string str="转换成功: 转换文件数："+nConverted.ToString()+"";
+                   string str="转换成功: 转换文件数："+nConverted.ToString();
                    System.Windows.Forms.MessageBox.Show(str);
                 }else{
                    System.Windows.Forms.MessageBox.Show("转换失败: 转换文件数："+nConverted.ToString());
